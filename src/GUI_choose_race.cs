@@ -39,8 +39,8 @@ public class GUI_choose_race : GUI_choose_dragonfly {
 	protected override void Update () {
 
 		// Written every frame, so PRESETS.currentRace always follows the visible slide and is
-		// persisted by its setter.
-		PRESETS.currentRace = SlideShow.currentSlide;
+		// persisted by its setter: the race on slide s is scene s+2, after the two pickers.
+		PRESETS.currentRace = SlideShow.currentSlide + 2;
 		
 		// Touch counts only on its first frame, so holding a finger does not keep stepping slides.
 		if(Input.touchCount>0 && Input.GetTouch(0).phase == TouchPhase.Began || Input.GetMouseButtonDown(0))
@@ -50,8 +50,7 @@ public class GUI_choose_race : GUI_choose_dragonfly {
 			RaycastHit hit;
 			if(Physics.Raycast(ray, out hit, Mathf.Infinity)) {
 				if(hit.collider.transform == left.transform){
-					// No bounds check here; the arrows are hidden at the ends below, but fast
-					// keyboard input can still step past them.
+					// No bounds check here; the arrows are hidden at the ends below.
 					SlideShow.currentSlide--;
 					gaucheTap = true;
 					woosh.Play();
@@ -70,12 +69,12 @@ public class GUI_choose_race : GUI_choose_dragonfly {
 		}
 
 
-		if(Input.GetKeyDown("left")){
+		if(Input.GetKeyDown("left") && SlideShow.currentSlide > 0){
 			SlideShow.currentSlide--;
 			gaucheTap = true;
 			woosh.Play();
 		}
-		if(Input.GetKeyDown("right")){
+		if(Input.GetKeyDown("right") && SlideShow.currentSlide < SlideShow.nombre_de_slides -1){
 			SlideShow.currentSlide++;
 			droiteTap = true;
 			woosh.Play();

@@ -54,6 +54,8 @@ public class GUI_race : MonoBehaviour {
 			catch(System.Exception e){
 				continue;
 			}
+			if(dfc == null)
+				continue;
 			// Exactly one entry is expected to be tagged "gamer"; checkPosition looks for that
 			// key.
 			if (dfc.gamer)
@@ -135,7 +137,7 @@ public class GUI_race : MonoBehaviour {
 
 		if(!ended){
 			GUIText_position.text = checkPosition();
-			GUIText_temps.text = ""+Time.time;
+			GUIText_temps.text = checkTime();
 		}
 		else{
 			left.gameObject.SetActive(false);
