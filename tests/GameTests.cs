@@ -78,9 +78,12 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void RacePickerBackReturnsToTheDragonflyPicker () {
-		Play("key return", "click 40 440");
+	public void RacePickerBackReturnsToTheDragonflyPickerAndReopensOnTheFirstSlide () {
+		Play("key return", "key right", "click 40 440");
 		Assert.Equal("Choose DragonFly", Scene);
+		Play("key return");
+		Assert.Equal(2, PRESETS.currentRace);
+		Assert.True(Object.FindObjectOfType<ClickBouton_Play>().actif);
 	}
 
 	[Fact]
