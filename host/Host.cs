@@ -57,7 +57,6 @@ public static class Host {
 			default: return false;
 			}
 		} catch (SystemException) {
-			Input.EndFrame();
 			return false;
 		}
 		for (; frames > 0; frames--) Engine.Frame();
