@@ -42,6 +42,7 @@ public static class Host {
 	public static bool Run (string line) {
 		var w = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 		KeyCode? released = null;
+		bool clicked = false;
 		int frames = 1;
 		try {
 			switch (w[0]) {
@@ -50,7 +51,7 @@ public static class Host {
 			case "release": Input.up.Add(Input.Key(w[1])); break;
 			case "click":
 				Input.mousePosition = new Vector3(float.Parse(w[1]), float.Parse(w[2]), 0);
-				Input.mouseDown = Input.mouseHeld = true;
+				Input.mouseDown = Input.mouseHeld = clicked = true;
 				break;
 			case "touch": Input.touches.Add(new Touch { position = new Vector2(float.Parse(w[1]), float.Parse(w[2])), phase = Enum.Parse<TouchPhase>(w[3], true) }); break;
 			case "wait": frames = int.Parse(w[1]); break;
@@ -62,6 +63,10 @@ public static class Host {
 		for (; frames > 0; frames--) Engine.Frame();
 		if (released != null) {
 			Input.up.Add(released.Value);
+			Engine.Frame();
+		}
+		if (clicked) {
+			Input.mouseUp = true;
 			Engine.Frame();
 		}
 		return true;

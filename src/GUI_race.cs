@@ -240,6 +240,7 @@ public class GUI_race : MonoBehaviour {
 			
 			if(Input.touchCount>0 && Input.GetTouch(0).phase == TouchPhase.Ended){control.Turn(0);}
 		}
+		if(Input.GetMouseButtonUp(0)){control.Turn(0);}
 		if(Input.GetKeyDown(KeyCode.Space)){
 			control.Boost();
 			iter_boost=0;

@@ -40,21 +40,19 @@ public class PRESETS : MonoBehaviour {
 	public static Quaternion camera_transform_rotaton;
 
 	void Awake(){
-		// Every launch wipes saved prefs, so the reads below always get 0 and best times reset to
-		// 1000.
-		PlayerPrefs.DeleteAll();
 		// Keeps this object and its statics alive across scene loads.
 		DontDestroyOnLoad(this);
+		// Saved prefs are read back; a race with no best time saved yet gets 1000.
 		currentDF = PlayerPrefs.GetInt("currentDF");
 		currentRace = PlayerPrefs.GetInt("currentRace");
 		unlockLevel = PlayerPrefs.GetInt("unlockLevel");
 
-		PlayerPrefs.SetInt("race1",1000);
-		PlayerPrefs.SetInt("race2",1000);
-		PlayerPrefs.SetInt("race3",1000);
-		PlayerPrefs.SetInt("race4",1000);
-		PlayerPrefs.SetInt("race5",1000);
-		PlayerPrefs.SetInt("race6",1000);
+		PlayerPrefs.SetInt("race1",PlayerPrefs.GetInt("race1",1000));
+		PlayerPrefs.SetInt("race2",PlayerPrefs.GetInt("race2",1000));
+		PlayerPrefs.SetInt("race3",PlayerPrefs.GetInt("race3",1000));
+		PlayerPrefs.SetInt("race4",PlayerPrefs.GetInt("race4",1000));
+		PlayerPrefs.SetInt("race5",PlayerPrefs.GetInt("race5",1000));
+		PlayerPrefs.SetInt("race6",PlayerPrefs.GetInt("race6",1000));
 	}
 
 	

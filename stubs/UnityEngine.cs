@@ -1,6 +1,6 @@
 // A plain stand-in for the Unity engine (the UnityEngine API of Unity 4), not Unity itself: only the
 // members that this game's scripts call, and a small player loop (Engine) that the start in host/
-// drives one frame at a time. No rendering, no physics engine, no audio.
+// drives one frame at a time. No rendering, no physics engine, no audio; PlayerPrefs are kept in memory.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -264,7 +264,7 @@ namespace UnityEngine {
 	public static class Input {
 		public static HashSet<KeyCode> down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
-		public static bool mouseHeld, mouseDown;
+		public static bool mouseHeld, mouseDown, mouseUp;
 		public static List<Touch> touches = new List<Touch>();
 
 		public static KeyCode Key (string name) => name switch {
@@ -276,12 +276,13 @@ namespace UnityEngine {
 		public static bool GetKeyUp (string name) => GetKeyUp(Key(name));
 		public static bool GetMouseButton (int button) => button == 0 && mouseHeld;
 		public static bool GetMouseButtonDown (int button) => button == 0 && mouseDown;
+		public static bool GetMouseButtonUp (int button) => button == 0 && mouseUp;
 		public static int touchCount => touches.Count;
 		public static Touch GetTouch (int index) => touches[index];
 
 		public static void EndFrame () {
 			down.Clear(); up.Clear(); touches.Clear();
-			mouseHeld = mouseDown = false;
+			mouseHeld = mouseDown = mouseUp = false;
 		}
 	}
 
@@ -309,7 +310,7 @@ namespace UnityEngine {
 	public static class PlayerPrefs {
 		static Dictionary<string, int> ints = new Dictionary<string, int>();
 		public static void SetInt (string key, int value) => ints[key] = value;
-		public static int GetInt (string key) => ints.TryGetValue(key, out var v) ? v : 0;
+		public static int GetInt (string key, int defaultValue = 0) => ints.TryGetValue(key, out var v) ? v : defaultValue;
 		public static void DeleteAll () => ints.Clear();
 	}
 

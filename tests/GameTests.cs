@@ -10,6 +10,7 @@ public class GameTests {
 
 	public GameTests () {
 		PRESETS.freeVersion = false;
+		PlayerPrefs.DeleteAll();
 		Host.Launch();
 	}
 
@@ -120,6 +121,9 @@ public class GameTests {
 		x = dragonfly.localPosition.x;
 		Play("click 40 60", "wait 10");
 		Assert.True(dragonfly.localPosition.x > x);
+		x = dragonfly.localPosition.x;
+		Play("wait 10");
+		Assert.Equal(x, dragonfly.localPosition.x);
 		Play("key space", "wait 100", "key JoystickButton0", "wait 100", "click 600 60", "wait 10");
 		Assert.Equal(3, control.GetNumBoostConsommes());
 		Assert.InRange(Mask(0), -0.1f, 0.1f);
@@ -154,6 +158,7 @@ public class GameTests {
 		Assert.Equal(new[] { "Popup Congratulations" }, Popups());
 		Assert.Equal(1, PRESETS.unlockLevel);
 		Assert.Equal(3, PRESETS.currentRace);
+		Host.Launch();
 		Finish(1, 3);
 		Assert.Equal("best 1 - 4", Text("Best time"));
 		Assert.Equal(new[] { "Popup" }, Popups());
