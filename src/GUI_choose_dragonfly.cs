@@ -28,7 +28,7 @@ public class GUI_choose_dragonfly : MonoBehaviour {
 		if(Input.GetKeyDown("return")){
 			// GUI_choose_race.Start puts the race picker's camera where this one is now.
 			PRESETS.camera_transform_position = Camera.main.transform.position;
-			PRESETS.camera_transform_rotaton = Camera.main.transform.rotation;
+			PRESETS.camera_transform_rotation = Camera.main.transform.rotation;
 			waterDrop.Play();
 			Application.LoadLevel(1);
 		}

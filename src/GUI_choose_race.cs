@@ -22,10 +22,10 @@ public class GUI_choose_race : GUI_choose_dragonfly {
 		slideshow = FindObjectOfType<SlideShow>();
 		// Restores the camera saved in PRESETS only when both rotation and position differ from
 		// their defaults, so a never-set preset leaves the scene camera alone.
-		if(PRESETS.camera_transform_rotaton != Quaternion.identity && PRESETS.camera_transform_position != Vector3.zero)
+		if(PRESETS.camera_transform_rotation != Quaternion.identity && PRESETS.camera_transform_position != Vector3.zero)
 		{
 			Camera.main.transform.position = PRESETS.camera_transform_position;
-			Camera.main.transform.rotation = PRESETS.camera_transform_rotaton;
+			Camera.main.transform.rotation = PRESETS.camera_transform_rotation;
 		}
 
 		back = GameObject.Find("BACK");

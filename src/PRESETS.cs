@@ -37,7 +37,7 @@ public class PRESETS : MonoBehaviour {
 		new List<string>{"bodyVert","eye-texture_red","blur_wing_green","dragonfly_wing_vert"}
 	};
 	public static Vector3 camera_transform_position;
-	public static Quaternion camera_transform_rotaton;
+	public static Quaternion camera_transform_rotation;
 
 	void Awake(){
 		// Keeps this object and its statics alive across scene loads.
