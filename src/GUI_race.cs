@@ -51,7 +51,7 @@ public class GUI_race : MonoBehaviour {
 			try{
 				dfc = mshape.GetComponentInChildren<DragonFlyControl>();
 			}
-			catch(System.Exception e){
+			catch(System.Exception){
 				continue;
 			}
 			if(dfc == null)
@@ -147,9 +147,9 @@ public class GUI_race : MonoBehaviour {
 				GameObject.Find("PAUSE").SetActive(false);
 				GameObject.Find("Boosts").SetActive(false);
 			}
-			catch(System.Exception e){}
+			catch(System.Exception){}
 			// Only first place counts as a win.
-			won = (position==1)? true:false;
+			won = position==1;
 			
 			black.gameObject.SetActive(true);
 			black.pixelInset = new Rect(-Screen.width*0.5f,-Screen.height*0.5f,Screen.width,Screen.height);
@@ -166,38 +166,37 @@ public class GUI_race : MonoBehaviour {
 					item.gameObject.SetActive(false);
 				}
 				Debug.Log ("TRANSITION !");
-				GameObject popup;
 				// Free build: finishing the last free track shows the promo instead of a result
 				// popup.
 				if(PRESETS.freeVersion && PRESETS.nombre_circuits_disponible_version_gratuite==Application.loadedLevel-1){
-					popup = Instantiate(Resources.Load("Popup PromoFullVersion") as GameObject) as GameObject;
+					Instantiate(Resources.Load("Popup PromoFullVersion"));
 				}
 				else if(!PRESETS.freeVersion){
 					if(won){
 						// The scene at levelCount-2 is treated as the final race.
 						if(Application.loadedLevel==Application.levelCount-2) {
 							PRESETS.currentRace = 0;
-							popup = Instantiate (Resources.Load("Popup End") as GameObject) as GameObject;
+							Instantiate (Resources.Load("Popup End"));
 						}
 						else if (PRESETS.unlockLevel<Application.loadedLevel-1){
 							PRESETS.unlockLevel+=1;
 							// Points at the next scene so the popup's "right" key and the loader
 							// go on to the next race.
 							PRESETS.currentRace = Application.loadedLevel+1;
-							popup = Instantiate (Resources.Load("Popup Congratulations") as GameObject) as GameObject;
+							Instantiate (Resources.Load("Popup Congratulations"));
 						}
 						else {
 							PRESETS.currentRace = Application.loadedLevel+1;
-							popup = Instantiate (Resources.Load("Popup") as GameObject) as GameObject;
+							Instantiate (Resources.Load("Popup"));
 						}
 					}
 					else {
-						popup = Instantiate (Resources.Load("Popup Lost") as GameObject) as GameObject;
+						Instantiate (Resources.Load("Popup Lost"));
 					}
 				}
 				else {
 					PRESETS.currentRace = Application.loadedLevel+1;
-					popup = Instantiate (Resources.Load("Popup") as GameObject) as GameObject;
+					Instantiate (Resources.Load("Popup"));
 				}
 			}
 		}
