@@ -20,8 +20,6 @@ public class Popup : MonoBehaviour {
 				yes = gt;
 			else if (gt.name.ToLower()=="no background")
 				no = gt;
-			else
-				continue;
 		}
 		// The "no" button's starting texture is taken as the off state for both buttons; a popup
 		// without a "no background" child fails here.
