@@ -2,10 +2,10 @@ using UnityEngine;
 using System.Collections.Generic;
 //Version gratuite
 
+/// <summary>
+/// Global settings kept across scenes; each property setter also writes PlayerPrefs.
+/// </summary>
 public class PRESETS : MonoBehaviour {
-	/// <summary>
-	/// Global settings kept across scenes; each property setter also writes PlayerPrefs.
-	/// </summary>
 	public static bool freeVersion=false;
 	public static int nombre_circuits_disponible_version_gratuite=1;
 
